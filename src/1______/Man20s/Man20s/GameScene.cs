@@ -81,7 +81,7 @@ namespace Man20s
 			AudioCache.PreLoadEffect ("bonus.wav");
 			
 			//load background music
-			AudioCache.SetEffectsDirectory("/Application/Resources/Audio/Music/");	
+			AudioCache.SetMusicDirectory("/Application/Resources/Audio/Music/");	
 			AudioCache.PreLoadBackgroundMusic ("game_background.mp3");
 			AudioCache.PlayBackgroundMusic(AudioCache.BgmFiles[0], true);
 			
@@ -218,7 +218,7 @@ namespace Man20s
 			int minutes = (int)(elapseTicks-hours*60*60*100)/(60*100);
 			int seconds = (int)(elapseTicks-hours*60*60*100-minutes*60*100)/100;
 			int totalSeconds = hours * 60 * 60 + minutes * 60 + seconds;
-            this.timeStr = totalSeconds + "." +ms+ "s";
+            this.timeStr = totalSeconds + "." +ms.ToString("00")+ "s";
             this.timeLabel.Text = timeStr;
         }
 		

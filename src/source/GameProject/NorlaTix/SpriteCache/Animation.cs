@@ -33,6 +33,7 @@ namespace NorlaTix
         public override void Run()
         {
             base.Run();
+            attached_sprite = Target as SpriteUV;
             Reset();
         }
 
