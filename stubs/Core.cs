@@ -31,7 +31,6 @@ namespace Sce.PlayStation.Core
         public bool Equals(Vector2 other) => X == other.X && Y == other.Y;
         public override bool Equals(object obj) => obj is Vector2 other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(X, Y);
-        public override string ToString() => "(" + X + "," + Y + ")";
     }
 
     public struct Vector2i

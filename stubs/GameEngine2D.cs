@@ -14,7 +14,7 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 {
     public class Director
     {
-        public const float FrameTime = 1f / 60f;
+        private const float FrameTime = 1f / 60f;
 
         private string renderedLine = "";
 

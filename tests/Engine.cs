@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Man20s;
 using NorlaTix;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
