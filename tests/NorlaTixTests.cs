@@ -18,6 +18,9 @@ namespace Man20s.Tests
         [Fact]
         public void SpriteSheetFramesComeFromTheXmlOnce()
         {
+            // the sheet's image is already cached before its frames are added
+            FrameCache.frame_Spritesheet = null;
+            TextureCache.AddImage("texture.png");
             FrameCache.AddSpriteFramesWithFile("texture", PixelFormat.Rgba);
             // initialpage.jpg: x 0, y 544 from the top, 960x544 in a 1920x1120 sheet
             TRS page = FrameCache.frame_TRS["initialpage.jpg"];

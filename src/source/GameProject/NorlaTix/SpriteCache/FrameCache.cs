@@ -31,8 +31,8 @@ namespace NorlaTix
         {
             string textureLocation = filename + ".png";
 
-            // check dictionary to see if texture already exists...
-            if (!TextureCache.dict_TextureInfos.ContainsKey(textureLocation))
+            // check dictionary to see if the frames of this texture already exist...
+            if (frame_Spritesheet == null || !frame_Spritesheet.ContainsValue(textureLocation))
             {
                 TextureCache.AddImage(textureLocation);
                 // initialize collections if needed...
