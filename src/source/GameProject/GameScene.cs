@@ -29,7 +29,7 @@ namespace Man20s
 		public static float STONE_MIN_MOVE_VELOCITY = 0.8f;
 		public static float STONE_ATTACK_PLANE_TIME = 1800f;
 		public static float STONE_MAX_COUNT = 129f;
-		public static float STOEM_SPEEDUP_STEP = 0.05f;
+		public static float STONE_SPEEDUP_STEP = 0.05f;
 	}
 
 	public class GameScene:TALLEVIAScene
@@ -46,7 +46,7 @@ namespace Man20s
 		public GameState gameState;
 		private SpriteUV sprite_Explosion;
 		private SpriteUV planeSprite;
-		private TextureInfo stoneTextrueInfo;//石头纹理
+		private TextureInfo stoneTextureInfo;//石头纹理
 		private SpriteList spriteListForStone;//石头大批量精灵，内部确保了精灵们的数量最少
 		List<StoneSprite> stoneSpriteList = new List<StoneSprite>();
 		
@@ -70,7 +70,7 @@ namespace Man20s
 			gameState = GameState.Init;
 			
 			//将此纹理，作为spriteList的载体，那个spriteList用来存储大批量相同纹理，但不同坐标，不同旋转角的精灵
-			stoneTextrueInfo = new TextureInfo("/Application/Resources/Textures/stone.png");
+			stoneTextureInfo = new TextureInfo("/Application/Resources/Textures/stone.png");
 			initAudio();
 		}
 		
@@ -148,7 +148,7 @@ namespace Man20s
 			
 			if (null==spriteListForStone) {
 				//初始化SpriteList
-				spriteListForStone = new SpriteList (stoneTextrueInfo);
+				spriteListForStone = new SpriteList (stoneTextureInfo);
 				AddChild (spriteListForStone);
 			}
 		
@@ -188,7 +188,7 @@ namespace Man20s
 				StoneSprite thisStone = stoneSpriteList [i];
 				thisStone.Pivot = new Vector2 (0.5f, 0.5f);
 				thisStone.Quad.S=new Vector2(15,11);//createWithFile已经根据图片原始宽高进行了缩放，如果不进行面积处理，那么size仍然是0，是一个单点
-				thisStone.TextureInfo = stoneTextrueInfo;//必须设置该属性
+				thisStone.TextureInfo = stoneTextureInfo;//必须设置该属性
 				//将精灵添加到spriteList，SpriteList自身在添加子精灵时，会进行时间排序
 				this.spriteListForStone.AddChild (thisStone);
 				
@@ -308,7 +308,7 @@ namespace Man20s
 			bool collide = false;
 			for (int i=0; i<stoneSpriteList.Count; i++) {
 				StoneSprite stone = stoneSpriteList[i];
-				collide = isCollsionWithCircle (planeSprite.Position.X,planeSprite.Position.Y,stone.Position.X,stone.Position.Y,GameConfig.PLANE_RADIUS,stone.stoneRadius);
+				collide = isCollisionWithCircle (planeSprite.Position.X,planeSprite.Position.Y,stone.Position.X,stone.Position.Y,GameConfig.PLANE_RADIUS,stone.stoneRadius);
 				if (collide) {
 					break;
 				}
@@ -328,7 +328,7 @@ namespace Man20s
 			}
 		}
 		
-		private bool isCollsionWithCircle(float x1,float y1, float x2, float y2, float r1, float r2){
+		private bool isCollisionWithCircle(float x1,float y1, float x2, float y2, float r1, float r2){
 				//判断两个圆心之间的距离是否小于或等于两个半径的和
 				if (FMath.Sqrt (FMath.Pow(x1-x2,2)+FMath.Pow(y1-y2,2))<=r1+r2) {
 					return true;
@@ -397,7 +397,7 @@ namespace Man20s
 					if (outScreenStoneCount%2==0) {
 						if (stoneSpriteList.Count>GameConfig.STONE_MAX_COUNT) {
 							//已经达到了最大数量，那么加快速度即可
-							currentStoneSpeed+=GameConfig.STOEM_SPEEDUP_STEP;
+							currentStoneSpeed+=GameConfig.STONE_SPEEDUP_STEP;
 						}else{
 							StoneSprite newStone = new StoneSprite();
 							
@@ -413,7 +413,7 @@ namespace Man20s
 							
 							newStone.Pivot=new Vector2(0.5f,0.5f);
 							newStone.Quad.S=new Vector2(15,11);//createWithFile已经根据图片原始宽高进行了缩放，如果不进行面积处理，那么size仍然是0，是一个单点
-							newStone.TextureInfo = stoneTextrueInfo;//必须设置该属性
+							newStone.TextureInfo = stoneTextureInfo;//必须设置该属性
 							stoneSpriteList.Add(newStone);
 							this.spriteListForStone.AddChild (newStone);
 						}

@@ -39,9 +39,9 @@ namespace NorlaTix
                 EFFECT_FILE_PATH = directory;
             }
 
-            public static void SetMusicDirectory(string directoy)
+            public static void SetMusicDirectory(string directory)
             {
-                MUSIC_FILE_PATH = directoy;
+                MUSIC_FILE_PATH = directory;
             }
 
             // loads the sound file
