@@ -98,7 +98,7 @@ namespace Man20s
 			
 			backSprite2 = TextureCache.CreateWithSpriteFrameName("background.jpg");
 			backSprite2.CenterSprite(TRS.Local.BottomLeft);
-			backSprite2.Position = new Vector2(1920f,0);
+			backSprite2.Position = new Vector2(backSpriteWidth,0);
 			AddChild (backSprite2);
 			
 			//Create plane
@@ -209,7 +209,7 @@ namespace Man20s
 			planeSprite.Position = TALLEVIAConfig.DESIGN_RESOLUTION/2;
 			initStoneList ();
 			backSprite1.Position = new Vector2(0,0);
-			backSprite2.Position = new Vector2(1920f,0);
+			backSprite2.Position = new Vector2(backSpriteWidth,0);
 		}
 		
 		private void updateTimeLabelByTicks(long elapseTicks){
@@ -340,10 +340,10 @@ namespace Man20s
 		{
 			backSprite1.Position-=new Vector2(GameConfig.BACKGROUND_MOVE_SPEED,0);
 			backSprite2.Position-=new Vector2(GameConfig.BACKGROUND_MOVE_SPEED,0);
-			if (backSprite1.Position.X<-1920f) {
+			if (backSprite1.Position.X<-backSpriteWidth) {
 				backSprite1.Position = new Vector2(backSprite2.Position.X+backSpriteWidth, 0);
 			}
-			if (backSprite2.Position.X<-1920f) {
+			if (backSprite2.Position.X<-backSpriteWidth) {
 				backSprite2.Position = new Vector2(backSprite1.Position.X+backSpriteWidth, 0);
 			}
 		}
