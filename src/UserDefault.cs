@@ -24,7 +24,6 @@ namespace NorlaTix
 		
 		public static void init(){
 			if (persistentMemoryData == null) {
-				persistentMemoryData = new byte[256]; 
 				persistentMemoryData = PersistentMemory.Read();
 			}
 		}
@@ -43,8 +42,7 @@ namespace NorlaTix
 			if (persistentMemoryData == null) {
 				init();
 			}
-			byte[] byteArray = new byte[4];
-			byteArray = BitConverter.GetBytes (val);
+			byte[] byteArray = BitConverter.GetBytes (val);
 			for (int i = 0; i < byteArray.Length; i++) {
 				persistentMemoryData[offset+i] = byteArray[i];
 			}
@@ -92,8 +90,7 @@ namespace NorlaTix
 			for (int i = 0; i < 4; i++) {
 				byteArray[i] = persistentMemoryData[offset+i];
 			}
-			int x = BitConverter.ToInt32(byteArray, 0);
-			return x;
+			return BitConverter.ToInt32(byteArray, 0);
 		}
 		
 		public static float GetFloatForKey(int offset){
@@ -104,8 +101,7 @@ namespace NorlaTix
 			for (int i = 0; i < 4; i++) {
 				byteArray[i] = persistentMemoryData[offset+i];
 			}
-			float x = BitConverter.ToSingle(byteArray, 0);
-			return x;
+			return BitConverter.ToSingle(byteArray, 0);
 		}
 		
 		public static bool GetBoolForKey(int offset){

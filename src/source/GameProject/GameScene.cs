@@ -183,7 +183,6 @@ namespace Man20s
 			}
 			
 			//设置大小，设置纹理
-			Random rd = new Random ();
 			for (int i=0; i<stoneSpriteList.Count; i++) {
 				StoneSprite thisStone = stoneSpriteList [i];
 				thisStone.Pivot = new Vector2 (0.5f, 0.5f);

@@ -24,14 +24,14 @@ namespace NorlaTix
         public static float GetViewPortWidth()
         {
             var viewport = Director.Instance.GL.Context.GetViewport();
-            return (float)viewport.Width;
+            return viewport.Width;
         }
 
         // get the PSM's viewport height
         public static float GetViewPortHeight()
         {
             var viewport = Director.Instance.GL.Context.GetViewport();
-            return (float)viewport.Height;
+            return viewport.Height;
         } 
 
         // Provides a MemoryDump to the console that contains a precise log of how much
